@@ -16,7 +16,7 @@ public static class Arena {
 	}
 
 	public static void Build() {
-		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(60, 1, 60));
+		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
 		Box("Wall", new Vector3(16, 2, 0), new Vector3(1, 4, 20));
 		DogControl a = Dog("DogA", 8, -10, 90);
 		DogControl b = Dog("DogB", 9, 10, -90);
