@@ -7,7 +7,6 @@ using UnityEngine;
 public static class Arena {
 
 	public static void Main() {
-		Application.levels = new Action[] { Build };
 		Build();
 		string line;
 		while (!Application.quit && (line = Console.ReadLine()) != null) {
@@ -16,6 +15,7 @@ public static class Arena {
 	}
 
 	public static void Build() {
+		Application.levels = new Action[] { Build };
 		Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(100, 1, 100));
 		Box("Wall", new Vector3(16, 2, 0), new Vector3(1, 4, 20));
 		DogControl a = Dog("DogA", 8, -10, 90);

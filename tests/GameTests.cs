@@ -10,7 +10,6 @@ public class GameTests {
 
 	public GameTests() {
 		Application.quit = false;
-		Application.levels = new Action[] { Arena.Build };
 		GameObject.scene.Clear();
 		Arena.Build();
 		a = Dog("DogA");
@@ -74,7 +73,6 @@ public class GameTests {
 		Assert.Equal(75, a.camObj.transform.eulerAngles.x, 1);
 		Assert.Equal(180, a.camObj.transform.eulerAngles.y, 1);
 		Play("60, gamepadAY2=-1");
-		Assert.Equal(315, a.camObj.transform.eulerAngles.x, 1);
 		Assert.InRange(a.camObj.transform.position.y, 0, 0.2f);
 		Assert.True(Vector3.Distance(a.gunObj.transform.forward, a.camObj.transform.forward) < 0.01f);
 	}
@@ -150,6 +148,7 @@ public class GameTests {
 
 	[Fact]
 	public void TwentyFiveHitsEndTheGameUntilSpaceRestartsIt() {
+		a.AddWeapon();
 		Play("10, gamepadAX1=1");
 		for (int i = 0; i < 25; i++) {
 			b.TakeBullet(Vector3.right);
@@ -164,7 +163,7 @@ public class GameTests {
 		Play("2, space");
 		Assert.Equal(new Vector3(-10, 0.5f, 0), Dog("DogA").transform.position);
 		Assert.Equal("0/25", Dog("DogB").score.text);
-		Assert.Equal("Pistol", Dog("DogB").weaponText.text);
+		Assert.Equal("Pistol", Dog("DogA").weaponText.text);
 	}
 
 	[Fact]

@@ -30,7 +30,6 @@ namespace UnityEngine {
 	public struct Quaternion {
 		public float x, y, z, w;
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-		public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
 		static Quaternion AngleAxis(float degrees, Vector3 axis) {
 			double half = degrees * Math.PI / 360;
@@ -40,7 +39,6 @@ namespace UnityEngine {
 
 		// Unity's order: z, then x, then y.
 		public static Quaternion Euler(Vector3 e) => AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward);
-		public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
 		public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
 		public Vector3 eulerAngles {
@@ -52,7 +50,7 @@ namespace UnityEngine {
 
 		static float Degrees(double radians) => ((float)(radians * 180 / Math.PI) + 360) % 360;
 
-		internal static Quaternion LookRotation(Vector3 d) => Euler(Degrees(Math.Asin(-d.normalized.y)), Degrees(Math.Atan2(d.x, d.z)), 0);
+		internal static Quaternion LookRotation(Vector3 d) => Euler(new Vector3(Degrees(Math.Asin(-d.normalized.y)), Degrees(Math.Atan2(d.x, d.z)), 0));
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
 			t = Math.Clamp(t, 0, 1);
@@ -60,9 +58,7 @@ namespace UnityEngine {
 			double angle = Math.Acos(Math.Min(1, dot * sign)), s = Math.Sin(angle);
 			float wa = s < 1e-4 ? 1 - t : (float)(Math.Sin((1 - t) * angle) / s);
 			float wb = (s < 1e-4 ? t : (float)(Math.Sin(t * angle) / s)) * sign;
-			Quaternion q = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
-			float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+			return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
 		}
 
 		public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -94,7 +94,7 @@ namespace UnityEngine {
 		Transform parentTransform;
 		List<Transform> children = new List<Transform>();
 		Vector3 localPosition;
-		Quaternion localRotation = Quaternion.identity;
+		Quaternion localRotation = new Quaternion(0, 0, 0, 1);
 
 		// Setting the parent keeps the world pose.
 		public Transform parent {
@@ -134,7 +134,7 @@ namespace UnityEngine {
 			}
 		}
 
-		public void Rotate(float x, float y, float z) => rotation = rotation * Quaternion.Euler(x, y, z);
+		public void Rotate(float x, float y, float z) => rotation = rotation * Quaternion.Euler(new Vector3(x, y, z));
 		public void Translate(float x, float y, float z) => position = position + rotation * new Vector3(x, y, z);
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 	}
