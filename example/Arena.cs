@@ -49,7 +49,7 @@ public static class Arena {
 	static string Show(string name) {
 		DogControl d = GameObject.Find(name).GetComponent<DogControl>();
 		Animation anim = d.dogAnimObj.animation;
-		return name + " " + d.transform.position + " cam " + d.camObj.transform.position + " " + d.score.text + " " + d.weaponText.text.Replace("\n\n", " ")
+		return name + " " + d.transform.position + " cam " + d.camObj.transform.position + " " + d.score.text + " " + d.weaponText.text?.Replace("\n\n", " ")
 			+ " " + anim.playing + (anim[anim.playing ?? ""].speed == 0 ? " (stopped)" : "") + " " + d.audio.lastPlayed?.name;
 	}
 

@@ -84,8 +84,7 @@ public class GameTests {
 		Play("12, joystick 1 button 5");
 		Assert.Equal(2, Bullets.Length);
 		Play("60");
-		Assert.All(Bullets, g => Assert.Equal(0.05f, g.transform.position.y, 3));
-		Assert.All(Bullets, g => Assert.True(g.transform.position.z < -30));
+		Assert.All(Bullets, g => Assert.True(Math.Abs(g.transform.position.y - 0.05f) < 1e-3 && g.transform.position.z < -30));
 		Play("300");
 		Assert.Empty(Bullets);
 	}

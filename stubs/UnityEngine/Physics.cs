@@ -16,9 +16,9 @@ namespace UnityEngine {
 
 	// An axis-aligned box around the object's position.
 	public class Collider : Component {
-		public Vector3 center, size = new Vector3(1, 1, 1);
-		internal Vector3 min => transform.position + center - size * 0.5f;
-		internal Vector3 max => transform.position + center + size * 0.5f;
+		public Vector3 size = new Vector3(1, 1, 1);
+		internal Vector3 min => transform.position - size * 0.5f;
+		internal Vector3 max => transform.position + size * 0.5f;
 	}
 
 	public class BoxCollider : Collider {}
@@ -37,7 +37,7 @@ namespace UnityEngine {
 				p[i] += motion[i];
 				transform.position = p;
 				foreach (Collider c in Physics.Colliders(-1).Where(c => c.gameObject != gameObject && Overlaps(c))) {
-					p[i] = motion[i] > 0 ? c.min[i] - size[i] / 2 - center[i] : c.max[i] + size[i] / 2 - center[i];
+					p[i] = motion[i] > 0 ? c.min[i] - size[i] / 2 : c.max[i] + size[i] / 2;
 					transform.position = p;
 					isGrounded |= i == 1 && motion[i] < 0;
 				}
