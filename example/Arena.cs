@@ -85,7 +85,7 @@ public static class Arena {
 		Make("Marker", d.deathrayObj, at).AddComponent<Renderer>();
 		BulletScript bullet = Make("Bullet", null, at).AddComponent<BulletScript>();
 		GameObject.scene.Remove(bullet.gameObject);
-		bullet.gameObject.layer = 2;
+		bullet.gameObject.layer = 2; // Unity's Ignore Raycast layer
 		bullet.trail = bullet.gameObject.AddComponent<TrailRenderer>();
 		bullet.selfPrefab = d.bulletPrefab = bullet.gameObject;
 		bullet.attackLayer = 17 - layer;
