@@ -136,6 +136,6 @@ namespace UnityEngine {
 
 		public void Rotate(float x, float y, float z) => rotation = rotation * Quaternion.Euler(new Vector3(x, y, z));
 		public void Translate(float x, float y, float z) => position = position + rotation * new Vector3(x, y, z);
-		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+		public IEnumerator GetEnumerator() => children.GetEnumerator();
 	}
 }
