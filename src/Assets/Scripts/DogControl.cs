@@ -4,7 +4,7 @@ public class DogControl : MonoBehaviour {
 
 	public GameObject dogObj, dogAnimObj, camObj, gunObj, bulletPrefab;
 	private Vector3 camAngle = Vector3.zero;
-	private float timeSinceFired;
+	private float lastShotTime;
 	private float yMove;
 	private Vector3 lookDirection = Vector3.forward;
 	private CharacterController cc;
@@ -123,8 +123,8 @@ public class DogControl : MonoBehaviour {
 			
 			if (Input.GetKey(shoot)){
 				if (weapon == "Pistol"){
-					if (Time.time > timeSinceFired + 0.11f){
-						timeSinceFired = Time.time;
+					if (Time.time > lastShotTime + 0.11f){
+						lastShotTime = Time.time;
 						GameObject bullet = Instantiate(bulletPrefab) as GameObject;
 						bullet.transform.position = gunObj.transform.position;
 						bullet.GetComponent<BulletScript>().shootDirection = gunObj.transform.forward;
@@ -132,8 +132,8 @@ public class DogControl : MonoBehaviour {
 					}
 				}
 				if (weapon == "Machine Gun"){
-					if (Time.time > timeSinceFired + 0.01f){
-						timeSinceFired = Time.time;
+					if (Time.time > lastShotTime + 0.01f){
+						lastShotTime = Time.time;
 						GameObject bullet = Instantiate(bulletPrefab) as GameObject;
 						bullet.transform.position = gunObj.transform.position;
 						Quaternion curRot = gunObj.transform.rotation;
@@ -148,8 +148,8 @@ public class DogControl : MonoBehaviour {
 					}
 				}
 				if (weapon == "Death Rain"){
-					if (Time.time > timeSinceFired + 0.01f){
-						timeSinceFired = Time.time;
+					if (Time.time > lastShotTime + 0.01f){
+						lastShotTime = Time.time;
 						layerMask = (1<<9) | (1<<0);
 						if (!p1){
 							layerMask = (1<<8) | (1<<0);
@@ -170,8 +170,8 @@ public class DogControl : MonoBehaviour {
 					}
 				}
 				if (weapon == "Cluster Gun"){
-					if (Time.time > timeSinceFired + 0.6f){
-						timeSinceFired = Time.time;
+					if (Time.time > lastShotTime + 0.6f){
+						lastShotTime = Time.time;
 						GameObject bullet = Instantiate(bulletPrefab) as GameObject;
 						bullet.transform.position = gunObj.transform.position;
 						bullet.GetComponent<BulletScript>().shootDirection = gunObj.transform.forward*2;
@@ -185,8 +185,8 @@ public class DogControl : MonoBehaviour {
 					}
 				}
 				if (weapon == "Homing"){
-					if (Time.time > timeSinceFired + 0.11f){
-						timeSinceFired = Time.time;
+					if (Time.time > lastShotTime + 0.11f){
+						lastShotTime = Time.time;
 						GameObject bullet = Instantiate(bulletPrefab) as GameObject;
 						bullet.transform.position = gunObj.transform.position;
 						bullet.GetComponent<BulletScript>().shootDirection = gunObj.transform.forward;
@@ -204,7 +204,7 @@ public class DogControl : MonoBehaviour {
 					}
 				}
 			} else {
-				timeSinceFired = 0;
+				lastShotTime = 0;
 			}
 			if (grounded){
 				if (horizMove.magnitude > 0.03f){
