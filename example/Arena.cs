@@ -88,7 +88,7 @@ public static class Arena {
 		bullet.gameObject.layer = 2; // Unity's Ignore Raycast layer
 		bullet.trail = bullet.gameObject.AddComponent<TrailRenderer>();
 		bullet.selfPrefab = d.bulletPrefab = bullet.gameObject;
-		bullet.attackLayer = 17 - layer;
+		bullet.attackLayer = 17 - layer; // the other dog's layer
 		g.transform.eulerAngles = new Vector3(0, yaw, 0);
 		return d;
 	}
